@@ -60,8 +60,10 @@ public static class Program {
 		do {
 			Engine.Frame (FrameSeconds);
 			Report (game);
-			if (game.Panels [3].activeSelf)
+			if (game.Panels [3].activeSelf) {
+				Console.WriteLine ("Level failed");
 				Environment.Exit (1);
+			}
 		} while (!done ());
 	}
 

@@ -29,8 +29,9 @@ public static class LevelScene {
 			GameObject passenger = Make ("passenger", false);
 			passenger.transform.parent = game.Levels [i].transform;
 			passenger.transform.position = new Vector3 (10 * i + 20, 0, 40);
-			passenger.AddComponent<Pedestrianmove> ().speed = 2;
-			passenger.GetComponent<Pedestrianmove> ().enabled = false;
+			Pedestrianmove walk = passenger.AddComponent<Pedestrianmove> ();
+			walk.speed = 2;
+			walk.enabled = false;
 			passenger.AddComponent<Animator> ();
 			passenger.AddComponent<bl_MiniMapItem> ().enabled = false;
 			passenger.AddComponent<DestinationTrigger> ();

@@ -52,8 +52,7 @@ public static class Program {
 		});
 		Console.WriteLine ("Truck enters the " + target.name + "'s trigger");
 		target.SendMessage ("OnTriggerEnter", truck.GetComponent<Collider> ());
-		Engine.Frame (FrameSeconds);
-		Report (game);
+		Play (game, () => true);
 	}
 
 	static void Play (GameController game, Func<bool> done) {

@@ -140,11 +140,10 @@ public class GameController : MonoBehaviour {
 	}
 
 	void Update(){
-		// The countdown stops while Comp is set, so the time left freezes on arrival.
+		// The countdown stops on arrival, when Starttime is cleared, so the time left freezes.
 		if (Starttime && !DestinationTrigger.Comp) {
 			DestinationTrigger.Comp = false;
 			DestinationTrigger.Fail = false;
-			Trucks[PlayerPrefs.GetInt("SelectedTruck",0)].GetComponent<Rigidbody>().isKinematic=false;
 			// failed stops Fail from being called again each frame after the time runs out.
 			if (currenttime <= 0 && !failed) {
 				failed = true;
@@ -159,6 +158,7 @@ public class GameController : MonoBehaviour {
 			// Comp is cleared at once so this block runs for a single frame even though Complete
 			// is delayed.
 			DestinationTrigger.Comp = false;
+			Starttime = false;
 			Trucks[PlayerPrefs.GetInt("SelectedTruck",0)].GetComponent<Rigidbody>().isKinematic=true;
 			// Reward grows with level number; for LevelNo 2 the level pay is 3 times a value from
 			// 300 to 499, so 900 to 1497.
@@ -263,11 +263,12 @@ public class GameController : MonoBehaviour {
 		Soundobj.transform.GetChild(0).gameObject.GetComponent<AudioSource>().Play();
 		Time.timeScale = 1f;
 
-		// Six levels, numbered 0 to 5; after level 5 play moves on to level 0 of the next mode.
+		// Six levels, numbered 0 to 5; after level 5 play moves on to level 0 of the next mode, and
+		// after the last mode back to the first.
 		if (PlayerPrefs.GetInt ("SelectedLevel") < 5) {
 			PlayerPrefs.SetInt ("SelectedLevel", PlayerPrefs.GetInt ("SelectedLevel") + 1);
 		} else if (PlayerPrefs.GetInt ("SelectedLevel") == 5) {			
-			PlayerPrefs.SetInt ("SelectedMode", PlayerPrefs.GetInt ("SelectedMode", 0) + 1);
+			PlayerPrefs.SetInt ("SelectedMode", (PlayerPrefs.GetInt ("SelectedMode", 0) + 1) % Environments.Length);
 			PlayerPrefs.SetInt ("SelectedLevel", 0);
 		}
 		DestinationTrigger.Comp = false;
@@ -292,9 +293,9 @@ public class GameController : MonoBehaviour {
 			if (PlayerPrefs.GetInt ("SelectedLevel") < 5) {
 				PlayerPrefs.SetInt ("UnlockedLevel", PlayerPrefs.GetInt ("UnlockedLevel") + 1);
 			} else if (PlayerPrefs.GetInt ("SelectedLevel") == 5) {
-				PlayerPrefs.SetInt ("UnlockedLevel", 0);
 				// UnlockedMode never goes above 2, so there are three modes, numbered 0 to 2.
 				if (PlayerPrefs.GetInt ("UnlockedMode", 0) < 2) {
+					PlayerPrefs.SetInt ("UnlockedLevel", 0);
 					PlayerPrefs.SetInt ("UnlockedMode", PlayerPrefs.GetInt ("UnlockedMode", 0) + 1);
 				}
 			}

@@ -131,6 +131,7 @@ public class JobTests {
 	public void PickUpWalksThePassengerInThenShowsTheDestination () {
 		GameController game = Started ();
 		GameObject passenger = PickUp (game);
+		Engine.Frame (0.5f);
 		Assert.False (game.Panels [0].activeSelf);
 		Assert.True (Truck (game).GetComponent<Rigidbody> ().isKinematic);
 		Assert.True (game.Cameras [0].activeSelf);
@@ -151,6 +152,7 @@ public class JobTests {
 	public void DeliveryPaysOnceThenCompletesAndUnlocks () {
 		GameController game = Started (("SelectedLevel", 2), ("UnlockedLevel", 2));
 		AdManager._Instance.ShowUnityAds ();
+		game.currenttime = 1;
 		Enter (game, game.Destination [2]);
 		Engine.Frame (0.5f);
 		int level = int.Parse (game.Completetxt [0].text), cash = int.Parse (game.Completetxt [1].text);
@@ -163,6 +165,8 @@ public class JobTests {
 		Assert.True (game.CashDelivered.activeSelf);
 		Run (3);
 		Assert.True (game.Panels [2].activeSelf);
+		Assert.False (game.Panels [3].activeSelf);
+		Assert.True (Truck (game).GetComponent<Rigidbody> ().isKinematic);
 		Assert.Equal (0f, Time.timeScale);
 		Assert.Equal (3, PlayerPrefs.GetInt ("UnlockedLevel"));
 		Assert.Equal (level + cash, PlayerPrefs.GetInt ("Cash"));
@@ -171,7 +175,7 @@ public class JobTests {
 
 	[Theory]
 	[InlineData (0, 5, 0, 5, 1, 0)]
-	[InlineData (2, 5, 2, 5, 2, 0)]
+	[InlineData (2, 5, 2, 5, 2, 5)]
 	[InlineData (0, 1, 0, 3, 0, 3)]
 	public void CompleteUnlocksOnlyAfterTheNewestLevel (int mode, int level, int unlockedMode, int unlockedLevel, int expectedMode, int expectedLevel) {
 		GameController game = Started (("SelectedMode", mode), ("SelectedLevel", level), ("UnlockedMode", unlockedMode), ("UnlockedLevel", unlockedLevel));
@@ -238,10 +242,11 @@ public class JobTests {
 	}
 
 	[Theory]
-	[InlineData (2, 0, 3)]
-	[InlineData (5, 1, 0)]
-	public void NextMovesOnALevelOrToTheNextMode (int level, int expectedMode, int expectedLevel) {
-		GameController game = Started (("SelectedLevel", level));
+	[InlineData (0, 2, 0, 3)]
+	[InlineData (0, 5, 1, 0)]
+	[InlineData (2, 5, 0, 0)]
+	public void NextMovesOnALevelOrToTheNextMode (int mode, int level, int expectedMode, int expectedLevel) {
+		GameController game = Started (("SelectedMode", mode), ("SelectedLevel", level));
 		AudioSource click = Click (game);
 		game.Pause ();
 		game.Next ();
